@@ -1,0 +1,75 @@
+using UnityEngine;
+using System;
+using System.Collections;
+
+public class LoginService : AbstractService
+{
+	public LoginService(MonoBehaviour mh) : base(mh)
+	{
+		SetupServiceUrl(BVIService.LoginServiceUrl);
+	}
+	private static string loginToken = null;
+	private static string lastUsername = string.Empty;
+	private static string lastPassword = string.Empty;
+	private const double tokenLifetimeSeconds = 50.0;
+	private static DateTime loginTokenTime;
+	
+	public void Login(string username, string password, Action<ServiceResult> action = null)
+	{
+		if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password))
+		{
+			return;
+		}
+		
+		if (loginToken != null && !String.IsNullOrEmpty(loginToken) && username.CompareTo(lastUsername) == 0 && password.CompareTo(lastPassword) == 0)
+		{
+			TimeSpan ts = DateTime.Now - loginTokenTime;
+			if (ts.TotalSeconds < tokenLifetimeSeconds)
+			{	
+				var statResult = new ServiceResult {Success = true, Describe = String.Empty, Context = loginToken};
+				Debug.Log("Reusing login token");
+				if (action != null) action(statResult);
+				return;
+			}
+		}
+		lastUsername = username;
+		lastPassword = password;
+		
+		TimeZone localZone = TimeZone.CurrentTimeZone;
+		TimeSpan currentOffset = localZone.GetUtcOffset(DateTime.Now);
+		float currentTimeZone = ((currentOffset.Hours * 60) + currentOffset.Minutes) / 60f;
+		
+		RegisterCallbackAction(action);
+		
+		var data = new Hashtable{
+			{"UserName", username},
+			{"Password", password},
+			{"Timezone", (float)currentTimeZone}		
+		};
+		
+		Debug.Log("Setting Current Local Timezone To: " + data["Timezone"]);
+		
+		RequestService(data);
+		
+	}
+	
+	protected override void onHttpResponse(WWW www)
+	{
+		if(_callbackAction != null)
+		{
+			Hashtable result = NGUIJson.jsonDecode(www.text) as Hashtable;
+			bool b = (bool)result["Success"];
+			string s1 = string.Empty;
+			if (result["Describe"] != null) s1 = result["Describe"].ToString();
+			string s2 = string.Empty;
+			if (result["Context"] != null) s2 = result["Context"].ToString();
+			var statResult = new ServiceResult {Success = b, Describe = s1, Context = s2 };
+			
+			loginToken = statResult.Context.ToString();
+			loginTokenTime = DateTime.Now;
+			
+			_callbackAction(statResult);
+		}
+	}
+	
+}
