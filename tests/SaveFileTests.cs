@@ -1,0 +1,32 @@
+using UnityEngine;
+using Xunit;
+using ZalveTor.BrainVitality;
+
+public class SaveFileTests
+{
+	[Fact]
+	public void SettingsUsernameAndNotificationsSurviveANewScene()
+	{
+		string folder = Scene.NewFolder();
+		Scene.Clear();
+		Example.Scenes.Setup(Scene.UnusedPort(), folder);
+		new GameObject("FacebookManager").AddComponent<FacebookManager>();
+		new GameObject("DataManager").AddComponent<DataManager>();
+		DataManager data = DataManager.Instance;
+		data.Settings = new ApplicationSettings { RememberEmail = true, RememberedEmail = "me@mail.example", RememberPassword = true, RememberedPassword = "secret" };
+		data.SetUsername("Custom Name");
+		data.notifications.Add(new NotificationData { notificationID = 7, hour = 3, minute = 15, isAm = false });
+		data.SaveData();
+		Example.Shell.Settle();
+
+		Player.Clear();
+		new GameObject("FacebookManager").AddComponent<FacebookManager>();
+		new GameObject("DataManager").AddComponent<DataManager>();
+		data = DataManager.Instance;
+		Assert.Equal("me@mail.example", data.Settings.RememberedEmail);
+		Assert.Equal("5ebe2294ecd0e0f08eab7690d2a6ee69", data.Settings.RememberedPassword);
+		Assert.Equal("Custom Name", data.GetUsername());
+		NotificationData n = Assert.Single(data.notifications);
+		Assert.Equal(new object[] { 7, 3, 15, false }, new object[] { n.notificationID, n.hour, n.minute, n.isAm });
+	}
+}
