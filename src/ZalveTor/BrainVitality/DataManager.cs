@@ -84,12 +84,10 @@ namespace ZalveTor.BrainVitality
  
 
 		private float dailyAverage;
-		/// <summary>
-		/// This auto-property has its own storage, separate from the dailyAverage field.
-		/// </summary>
 		public float DailyAverage
         {
-			get;set;
+			get { return dailyAverage; }
+			set { dailyAverage = value; }
         }
 
         private string lastLoginUsername;

@@ -33,6 +33,8 @@ namespace ZalveTor.BrainVitality
 				}
 			}
 			
+			nofificationData.hour = hour;
+			
 			if (hour == 12)
 			{
 				hour = 0;
@@ -45,7 +47,6 @@ namespace ZalveTor.BrainVitality
 			
 			System.DateTime currentTime = System.DateTime.Now;
 			notifTime = new System.DateTime(currentTime.Year, currentTime.Month, currentTime.Day, hour, minute, 0);		
-			nofificationData.hour = hour;
 			nofificationData.minute = minute;
 			nofificationData.isAm = isAM;
 			

@@ -41,6 +41,7 @@ namespace ZalveTor.BrainVitality
 		
 		protected override void OnActivate ()
 		{
+			DataManager.Instance.onFetchDailyAverage = OnAverageUpdated;
 			loadingAnimation.gameObject.SetActive(true);
 			twitterButton.SetActive(false);
 			fbButton.SetActive(false);
