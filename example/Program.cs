@@ -17,9 +17,20 @@ namespace Example
 			var server = new BVIServer.Server();
 			Scenes.Setup(server.Start(), Environment.GetEnvironmentVariable("BVI_DATA") ?? "data");
 			Scenes.Build(args.Length > 0 ? args[0] : "app");
+			Player.RunFrame();
 			Shell.Settle();
 			string line;
-			while (!Application.quitRequested && (line = Console.ReadLine()) != null && Shell.Run(line)) { }
+			while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+			{
+				try
+				{
+					if (!Shell.Run(line)) break;
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine((e.InnerException ?? e).Message);
+				}
+			}
 			server.Stop();
 			return 0;
 		}
@@ -63,7 +74,6 @@ namespace Example
 		/// <summary>Runs frames while a web request is pending.</summary>
 		public static void Settle()
 		{
-			Player.RunFrame();
 			while (Player.Pending)
 			{
 				System.Threading.Thread.Sleep(1);

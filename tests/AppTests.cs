@@ -90,7 +90,10 @@ public class AppTests
 		Example.Shell.Settle();
 		DataManager.Instance.Login(email, "wrong");
 		Example.Shell.Settle();
-		Assert.Equal(new[] { "True ", "False Wrong user name or password" }, results);
+		DataManager.Instance.onFetchUserData = (list, success) => results.Add(success + " " + list);
+		DataManager.Instance.GetUserData(DateTime.Now, DataManager.Mode.DAY);
+		Example.Shell.Settle();
+		Assert.Equal(new[] { "True ", "False Wrong user name or password", "False " }, results);
 	}
 
 	[Fact]
@@ -99,6 +102,8 @@ public class AppTests
 		Scene.Open("app");
 		Scene.SignUp();
 		Assert.False(Scene.Get<UIButton>("Submit Button").isEnabled);
+		Scene.Do("tap \"Feeling Handle\" OnDrag -100,-90");
+		Assert.Equal("1.0", Scene.Text("Feeling Score"));
 		Scene.Do("tap \"Feeling Handle\" OnDrag 100,-100");
 		Assert.Equal("3.2", Scene.Text("Feeling Score"));
 		Assert.Equal("I am feeling low", Scene.Text("Feeling Label"));
@@ -153,13 +158,17 @@ public class AppTests
 	{
 		string folder = Scene.Open("app");
 		Game.SwitchPanel("Panel Profile");
-		PngBuilder png = PngBuilder.Create(300, 400, false);
-		for (int y = 0; y < 400; y++)
-			for (int x = 0; x < 300; x++)
-				png.SetPixel(0, (byte)(y < 50 || y >= 350 ? 0 : 255), 0, x, y);
-		File.WriteAllBytes(Path.Combine(folder, "photo.jpg"), png.Save());
-		Scene.Do("tap \"Panel Profile\" OnProfileImageButtonPressed");
-		AssertGreenSquare(Scene.Get<UITexture>("Profile Picture").mainTexture);
+		foreach (bool portrait in new[] { false, true })
+		{
+			int width = portrait ? 300 : 400, height = portrait ? 400 : 300;
+			PngBuilder png = PngBuilder.Create(width, height, false);
+			for (int y = 0; y < height; y++)
+				for (int x = 0; x < width; x++)
+					png.SetPixel(0, (byte)(Math.Abs((portrait ? y : x) * 2 + 1 - (portrait ? height : width)) < 300 ? 255 : 0), 0, x, y);
+			File.WriteAllBytes(Path.Combine(folder, "photo.jpg"), png.Save());
+			Scene.Do("tap \"Panel Profile\" OnProfileImageButtonPressed");
+			AssertGreenSquare(Scene.Get<UITexture>("Profile Picture").mainTexture);
+		}
 
 		Scene.Open("app", folder);
 		AssertGreenSquare(DataManager.Instance.GetProfileImage());

@@ -22,9 +22,9 @@ public class LinesTests
 		Scene.Open("lines");
 		Assert.Equal(0, Vertices());
 		Scene.Do("mouse 100 100", "mouse 200 150");
-		int first = Vertices();
-		Scene.Do("mouse 300 100", "mouse up");
-		Assert.True(first >= 2 && Vertices() >= first + 2);
+		Assert.Equal(2, Vertices());
+		Scene.Do("mouse 300 100", "mouse up", "mouse 500 500", "mouse up");
+		Assert.Equal(4, Vertices());
 
 		Scene.Do("key UpArrow 6");
 		Assert.Equal(10, TurnedDegrees(), 2);

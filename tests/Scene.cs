@@ -37,6 +37,7 @@ static class Scene
 		folder = folder ?? NewFolder();
 		Scenes.Setup(servicePort == 0 ? port : servicePort, folder);
 		Scenes.Build(scene);
+		Player.RunFrame();
 		Shell.Settle();
 		return folder;
 	}

@@ -85,8 +85,8 @@ namespace BVIServer
 			}
 			else
 			{
-				string reader = new StreamReader(context.Request.InputStream).ReadToEnd();
-				Dictionary<string, string> form = reader.Split('&', StringSplitOptions.RemoveEmptyEntries)
+				string text = new StreamReader(context.Request.InputStream).ReadToEnd();
+				Dictionary<string, string> form = text.Split('&', StringSplitOptions.RemoveEmptyEntries)
 					.Select(p => p.Split('=', 2)).ToDictionary(p => WebUtility.UrlDecode(p[0]), p => p.Length > 1 ? WebUtility.UrlDecode(p[1]) : "");
 				JsonObject answer = Handle(path, form);
 				if (answer == null)
@@ -171,8 +171,8 @@ namespace BVIServer
 		{
 			user.Scores.Add(new KeyValuePair<DateTime, double>(DateTime.UtcNow, score));
 			DateTime today = user.Local(DateTime.UtcNow).Date;
-			JsonNode recommendation = data["Recommendations"].AsArray()
-				.First(r => score < (double)r["To"] || r == data["Recommendations"].AsArray().Last());
+			JsonArray recommendations = data["Recommendations"].AsArray();
+			JsonNode recommendation = recommendations.FirstOrDefault(r => score >= (double)r["From"] && score < (double)r["To"]) ?? recommendations.Last();
 			return Result(true, "", new JsonObject
 			{
 				["TodayAverageScore"] = Average(user, d => d.Date == today),
