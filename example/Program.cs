@@ -45,6 +45,7 @@ namespace Example
 			if (words.Count == 0) return true;
 			string[] rest = words.Skip(1).ToArray();
 			int frames = 1;
+			KeyCode[] keys = new KeyCode[0];
 			switch (words[0])
 			{
 				case "quit": return false;
@@ -57,16 +58,14 @@ namespace Example
 					UnityEngine.Input.SetMouse(!up, up ? UnityEngine.Input.mousePosition : new Vector3(Number(rest[0]), Number(rest[1]), 0));
 					break;
 				case "key":
-					KeyCode[] keys = rest[0].Split('+').Select(k => Enum.Parse<KeyCode>(k)).ToArray();
+					keys = rest[0].Split('+').Select(k => Enum.Parse<KeyCode>(k)).ToArray();
 					foreach (KeyCode k in keys) UnityEngine.Input.SetKey(k, true);
 					frames = rest.Length > 1 ? int.Parse(rest[1]) : 1;
-					for (int i = 0; i < frames; i++) Player.RunFrame();
-					foreach (KeyCode k in keys) UnityEngine.Input.SetKey(k, false);
-					frames = 0;
 					break;
 				default: Console.WriteLine("Commands: tap, type, key, mouse, click, show, quit"); return true;
 			}
 			for (int i = 0; i < frames; i++) Player.RunFrame();
+			foreach (KeyCode k in keys) UnityEngine.Input.SetKey(k, false);
 			Settle();
 			return true;
 		}

@@ -156,7 +156,7 @@ namespace Example
 			reminders.timesGrid = Add<UIGrid>("Times Grid", reminders);
 			reminders.ampmLabel = Add<UILabel>("AmPm Label", reminders);
 			reminders.ampmLabel.text = "  [b]am[/b][666666] >";
-			GameObject prefab = reminders.timeMenuPrefab = Make("Reminder");
+			GameObject prefab = reminders.timeMenuPrefab = Make("Reminder", reminders);
 			prefab.AddComponent<Reminder>().label = prefab.AddComponent<UILabel>();
 			prefab.SetActive(false);
 

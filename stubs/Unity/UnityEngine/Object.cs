@@ -41,7 +41,7 @@ namespace UnityEngine
 			GameObject copy = Copy((GameObject)original, null, map);
 			foreach (var pair in map)
 			{
-				if (!(pair.Key is MonoBehaviour)) continue;
+				if (!(pair.Key is Component) || pair.Key is Transform) continue;
 				foreach (FieldInfo f in pair.Key.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 				{
 					object v = f.GetValue(pair.Key);
