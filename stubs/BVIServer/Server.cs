@@ -9,7 +9,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 
@@ -68,7 +67,11 @@ namespace BVIServer
 				HttpListenerContext context;
 				try { context = listener.GetContext(); }
 				catch (Exception) { return; }
-				lock (users) Answer(context);
+				lock (users)
+				{
+					try { Answer(context); }
+					catch (Exception) { context.Response.StatusCode = 500; context.Response.Close(); }
+				}
 			}
 		}
 
@@ -119,6 +122,12 @@ namespace BVIServer
 			return double.TryParse(Field(form, name), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0;
 		}
 
+		static long Ticks(Dictionary<string, string> form, string name)
+		{
+			long value;
+			return long.TryParse(Field(form, name), out value) ? value : 0;
+		}
+
 		JsonObject Handle(string path, Dictionary<string, string> form)
 		{
 			switch (path)
@@ -142,7 +151,7 @@ namespace BVIServer
 			{
 				if (!tokens.TryGetValue(Field(form, "Token"), out user)) return Result(false, "Unknown token");
 				int year = (int)Number(form, "Year");
-				if (form.ContainsKey("Start")) return Result(true, "", Datums(user, (long)Number(form, "Start"), (long)Number(form, "End")));
+				if (form.ContainsKey("Start")) return Result(true, "", Datums(user, Ticks(form, "Start"), Ticks(form, "End")));
 				if (form.ContainsKey("Month")) return Result(true, "", Daily(user, year, (int)Number(form, "Month")));
 				return Result(true, "", Monthly(user, year));
 			}
