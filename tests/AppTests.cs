@@ -30,13 +30,13 @@ public class AppTests
 		Scene.Do("tap GameManager OnMenuButton");
 		Assert.Equal(new[] { "Panel Login" }, Scene.ActivePanels());
 
-		var indicators = new[] { "Profile Indicator", "Home Indicator", "Graph Indicator" };
-		foreach (string button in new[] { "Profile Button", "Update VI Button", "History Button" })
+		string[] buttons = { "Profile Button", "Update VI Button", "History Button" };
+		string[] indicators = { "Profile Indicator", "Home Indicator", "Graph Indicator" };
+		for (int i = 0; i < buttons.Length; i++)
 		{
-			Scene.Do("tap \"" + button + "\" OnButtonClicked");
+			Scene.Do("tap \"" + buttons[i] + "\" OnButtonClicked");
 			Assert.True(Scene.Get<Transform>("Top Menu").gameObject.activeSelf);
-			Assert.Equal(indicators[Array.IndexOf(new[] { "Profile Button", "Update VI Button", "History Button" }, button)],
-				Assert.Single(indicators, i => Scene.Get<UISprite>(i).enabled));
+			Assert.Equal(indicators[i], Assert.Single(indicators, name => Scene.Get<UISprite>(name).enabled));
 		}
 		Assert.Equal(new[] { "Panel History" }, Scene.ActivePanels());
 		Scene.Do("tap GameManager Logout");

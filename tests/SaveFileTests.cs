@@ -9,7 +9,7 @@ public class SaveFileTests
 	{
 		string folder = Scene.NewFolder();
 		Scene.Clear();
-		Example.Scenes.Setup(Scene.UnusedPort(), folder);
+		Example.Scenes.Setup(BVIServer.Server.FreePort(), folder);
 		new GameObject("FacebookManager").AddComponent<FacebookManager>();
 		new GameObject("DataManager").AddComponent<DataManager>();
 		DataManager data = DataManager.Instance;

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -40,15 +38,6 @@ static class Scene
 		Player.RunFrame();
 		Shell.Settle();
 		return folder;
-	}
-
-	public static int UnusedPort()
-	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int unused = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return unused;
 	}
 
 	public static void Do(params string[] commands) { foreach (string c in commands) Shell.Run(c); }

@@ -40,18 +40,21 @@ namespace BVIServer
 		/// <summary>Listens on 127.0.0.1 at the port, or at a free one for 0; returns the port.</summary>
 		public int Start(int port = 0)
 		{
-			if (port == 0)
-			{
-				var probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-			}
-			Port = port;
+			Port = port = port == 0 ? FreePort() : port;
 			listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
 			new Thread(Serve) { IsBackground = true }.Start();
+			return port;
+		}
+
+		/// <summary>A loopback port that nothing listens on now.</summary>
+		public static int FreePort()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
 			return port;
 		}
 
