@@ -28,5 +28,6 @@ public class SaveFileTests
 		Assert.Equal("Custom Name", data.GetUsername());
 		NotificationData n = Assert.Single(data.notifications);
 		Assert.Equal(new object[] { 7, 3, 15, false }, new object[] { n.notificationID, n.hour, n.minute, n.isAm });
+		Assert.Equal(System.IO.Path.GetDirectoryName(System.AppContext.BaseDirectory.TrimEnd('/')) + "/Documents", DataManager.GetIPhoneDocumentsPath());
 	}
 }

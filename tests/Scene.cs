@@ -29,11 +29,11 @@ static class Scene
 	}
 
 	/// <summary>Opens a scene on a new data folder, or on the given one.</summary>
-	public static string Open(string scene, string folder = null, int servicePort = 0)
+	public static string Open(string scene, string folder = null)
 	{
 		Clear();
 		folder = folder ?? NewFolder();
-		Scenes.Setup(servicePort == 0 ? port : servicePort, folder);
+		Scenes.Setup(port, folder);
 		Scenes.Build(scene);
 		Player.RunFrame();
 		Shell.Settle();

@@ -62,7 +62,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string persistentDataPath = ".";
-		public static string dataPath = "./Data";
+		public static string dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Data");
 
 		/// <summary>Set by Quit; the host stops when it sees it.</summary>
 		public static bool quitRequested;
