@@ -30,17 +30,15 @@ namespace BVIServer
 		private readonly string folder = AppContext.BaseDirectory;
 		private HttpListener listener;
 
-		public int Port { get; private set; }
-
 		public Server()
 		{
 			data = JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "data.json"))).AsObject();
 		}
 
-		/// <summary>Listens on 127.0.0.1 at the port, or at a free one for 0; returns the port.</summary>
-		public int Start(int port = 0)
+		/// <summary>Listens on a free 127.0.0.1 port; returns the port.</summary>
+		public int Start()
 		{
-			Port = port = port == 0 ? FreePort() : port;
+			int port = FreePort();
 			listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
@@ -70,11 +68,8 @@ namespace BVIServer
 				HttpListenerContext context;
 				try { context = listener.GetContext(); }
 				catch (Exception) { return; }
-				lock (users)
-				{
-					try { Answer(context); }
-					catch (Exception) { context.Response.StatusCode = 500; context.Response.Close(); }
-				}
+				try { Answer(context); }
+				catch (Exception) { context.Response.StatusCode = 500; context.Response.Close(); }
 			}
 		}
 
