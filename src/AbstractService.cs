@@ -42,6 +42,12 @@ public class AbstractService
 		if(_callbackAction != null)
 		{
 			Hashtable result = NGUIJson.jsonDecode(www.text) as Hashtable;
+			if (result == null)
+			{
+				// Not a JSON object, e.g. an error page: reported as a failed connection.
+				onHttpError("Unreadable answer from " + www.url);
+				return;
+			}
 			
 			ServiceResult statResult = new ServiceResult{
 				Success = (bool)result["Success"], 

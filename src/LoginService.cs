@@ -58,6 +58,12 @@ public class LoginService : AbstractService
 		if(_callbackAction != null)
 		{
 			Hashtable result = NGUIJson.jsonDecode(www.text) as Hashtable;
+			if (result == null)
+			{
+				// Not a JSON object, e.g. an error page: reported as a failed connection.
+				onHttpError("Unreadable answer from " + www.url);
+				return;
+			}
 			bool b = (bool)result["Success"];
 			string s1 = string.Empty;
 			if (result["Describe"] != null) s1 = result["Describe"].ToString();

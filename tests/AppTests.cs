@@ -93,7 +93,14 @@ public class AppTests
 		DataManager.Instance.onFetchUserData = (list, success) => results.Add(success + " " + list);
 		DataManager.Instance.GetUserData(DateTime.Now, DataManager.Mode.DAY);
 		Example.Shell.Settle();
-		Assert.Equal(new[] { "True ", "False Wrong user name or password", "False " }, results);
+		// An answer that is not JSON, such as an error page, fails like a lost connection.
+		string loginUrl = BVIService.LoginServiceUrl;
+		BVIService.LoginServiceUrl = "/Images/recommendation.png";
+		DataManager.Instance.Login(email, "pw");
+		BVIService.LoginServiceUrl = loginUrl;
+		Example.Shell.Settle();
+		Assert.Equal(new[] { "True ", "False Wrong user name or password", "False ", "False An error occurred while connecting to the server." +
+			" Please ensure you have a WiFi or phone signal and try again." }, results);
 	}
 
 	[Fact]
@@ -117,6 +124,10 @@ public class AppTests
 		Assert.True(image.gameObject.activeSelf);
 		Assert.Equal(8, image.mainTexture.width);
 		Assert.Equal("3.2", Scene.Text("Share Average"));
+
+		Scene.Do("tap \"Panel Share\" ShowConnectionError", "tap \"Update VI Button\" OnButtonClicked", "tap \"Submit Button\" OnPress false");
+		Assert.True(Scene.Get<Transform>("Share Header").gameObject.activeSelf);
+		Assert.True(Scene.Get<Transform>("Share Score").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -244,6 +255,11 @@ public class AppTests
 		Assert.DoesNotContain(Player.Objects, go => go.name == "Reminder(Clone)");
 		Scene.Open("app", folder);
 		Assert.Empty(DataManager.Instance.notifications);
+
+		// 12:00 am, the untouched dial, has passed today, so it is due tomorrow.
+		Scene.Do("tap \"Reminders Button\" OnButtonClicked", "tap \"Panel Reminders\" OnAddReminder");
+		long seconds = long.Parse(System.Text.RegularExpressions.Regex.Match(Scene.Log.ToString(), @"in (-?\d+) s").Groups[1].Value);
+		Assert.InRange(seconds, 0, 24 * 60 * 60);
 	}
 
 	[Fact]

@@ -29,5 +29,12 @@ public class SaveFileTests
 		NotificationData n = Assert.Single(data.notifications);
 		Assert.Equal(new object[] { 7, 3, 15, false }, new object[] { n.notificationID, n.hour, n.minute, n.isAm });
 		Assert.Equal(System.IO.Path.GetDirectoryName(System.AppContext.BaseDirectory.TrimEnd('/')) + "/Documents", DataManager.GetIPhoneDocumentsPath());
+
+		// An empty file, as an interrupted save leaves it, starts afresh.
+		System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, "BVIData3.dat"), new byte[0]);
+		Player.Clear();
+		new GameObject("FacebookManager").AddComponent<FacebookManager>();
+		new GameObject("DataManager").AddComponent<DataManager>();
+		Assert.Equal("Username", DataManager.Instance.GetUsername());
 	}
 }

@@ -215,14 +215,24 @@ namespace ZalveTor.BrainVitality
                     FileMode.OpenOrCreate)))
                 {
                     // Read as Int16 to match the write in SaveData. Fields must be read in the
-                    // order SaveData writes them.
-                    int version = bin.ReadInt16();
-
-                    //Save versions later.                    
+                    // order SaveData writes them. A file that ends in this head (empty or cut
+                    // short by an interrupted save) keeps what was read and has no users.
+                    int version = SAVEFILE_VERSION;
+                    int numUsers = 0;
                     if(settings == null) settings = new ApplicationSettings();
-                    settings.Load(bin, version);
+                    try
+                    {
+                        version = bin.ReadInt16();
+
+                        //Save versions later.                    
+                        settings.Load(bin, version);
                     
-                    int numUsers = bin.ReadUInt16();
+                        numUsers = bin.ReadUInt16();
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.Log(e.ToString());
+                    }
                     for (int i = 0; i < numUsers; i++)
                     {
                         try
@@ -510,9 +520,10 @@ namespace ZalveTor.BrainVitality
             LoginService login = new LoginService(this);
             login.Login(lastLoginUsername, lastLoginPassword, (loginResult) => 
 			{
-                //Login success is guaranteed, since we log in earlier.
+                // A failed login (e.g. no signal) submits nothing.
                 //This can be changed to specific credentials in the 
                 //future.
+                if (!loginResult.Success) return;
 
                 string accessToken = loginResult.Context.ToString();
 

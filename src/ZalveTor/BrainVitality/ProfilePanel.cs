@@ -319,6 +319,7 @@ namespace ZalveTor.BrainVitality
                     }
                 }
 
+                Destroy(cropped);
                 texture = new Texture2D(height, height, TextureFormat.ARGB32, false);
                 texture.SetPixels32(c);
                 byte[] bytes = texture.EncodeToPNG();
@@ -348,6 +349,7 @@ namespace ZalveTor.BrainVitality
                     }
                 }
 
+                Destroy(cropped);
                 texture = new Texture2D(height, height, TextureFormat.ARGB32, false);
                 texture.SetPixels32(c);
                 byte[] bytes = texture.EncodeToPNG();

@@ -47,6 +47,11 @@ namespace ZalveTor.BrainVitality
 			
 			System.DateTime currentTime = System.DateTime.Now;
 			notifTime = new System.DateTime(currentTime.Year, currentTime.Month, currentTime.Day, hour, minute, 0);		
+			// A time already past today is the same time tomorrow.
+			if (notifTime < currentTime)
+			{
+				notifTime = notifTime.AddDays(1);
+			}
 			nofificationData.minute = minute;
 			nofificationData.isAm = isAM;
 			

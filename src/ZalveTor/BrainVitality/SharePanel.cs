@@ -46,6 +46,8 @@ namespace ZalveTor.BrainVitality
 			twitterButton.SetActive(false);
 			fbButton.SetActive(false);
 			connectionError.SetActive(false);
+			header.SetActive(true);
+			score.SetActive(true);
 			
 			recommendationLabel.gameObject.SetActive(false);
 			image.gameObject.SetActive(false);

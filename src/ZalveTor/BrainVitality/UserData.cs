@@ -61,9 +61,11 @@ namespace ZalveTor.BrainVitality {
 			set { username = value; }
 		}
 		
+		// Stores the MD5 hash of the value, never the text, as ApplicationSettings does. Load
+		// assigns the field directly, so a stored hash is not hashed twice.
 		public string Password {
 			get { return password; }
-			set { password = value; }
+			set { password = new MD5Encrypt().GetMD5FromString(value); }
 		}
 		
 		public string FacebookID {
