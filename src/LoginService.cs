@@ -44,7 +44,7 @@ public class LoginService : AbstractService
 		var data = new Hashtable{
 			{"UserName", username},
 			{"Password", password},
-			{"Timezone", (float)currentTimeZone}		
+			{"Timezone", currentTimeZone}		
 		};
 		
 		Debug.Log("Setting Current Local Timezone To: " + data["Timezone"]);

@@ -303,7 +303,6 @@ namespace ZalveTor.BrainVitality
                 int height = texture.width;
                 int width = texture.height;
 
-                Texture2D cropped = new Texture2D(height, height);
                 Color32[] orig = texture.GetPixels32();
                 Color32[] c = new Color32[height * height];
 
@@ -319,7 +318,6 @@ namespace ZalveTor.BrainVitality
                     }
                 }
 
-                Destroy(cropped);
                 texture = new Texture2D(height, height, TextureFormat.ARGB32, false);
                 texture.SetPixels32(c);
                 byte[] bytes = texture.EncodeToPNG();
@@ -334,7 +332,6 @@ namespace ZalveTor.BrainVitality
                 int width = texture.width;
                 int height = texture.height;
 
-                Texture2D cropped = new Texture2D(height, height);
                 Color32[] orig = texture.GetPixels32();
                 Color32[] c = new Color32[height * height];
 
@@ -349,7 +346,6 @@ namespace ZalveTor.BrainVitality
                     }
                 }
 
-                Destroy(cropped);
                 texture = new Texture2D(height, height, TextureFormat.ARGB32, false);
                 texture.SetPixels32(c);
                 byte[] bytes = texture.EncodeToPNG();

@@ -10,7 +10,7 @@ namespace ZalveTor.BrainVitality
 		{
 			if (!isDown)
 			{			
-				float score = (float)Math.Truncate((double)((radialSlider.Percent * 9.0f + 1.0f) * 10.0f))/10.0f;
+				float score = (float)Math.Truncate((radialSlider.Percent * 9.0f + 1.0f) * 10.0f)/10.0f;
 				DataManager.Instance.SubmitScore(score);
 				GameManager.Instance.SwitchPanel("Panel Share");
 			}

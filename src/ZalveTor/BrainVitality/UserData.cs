@@ -34,7 +34,7 @@ namespace ZalveTor.BrainVitality {
 					// don't have optionId
 					int len = bin.ReadUInt16();
 					if (len > 0) {
-						byte[] s = bin.ReadBytes(len);
+						bin.ReadBytes(len);
 					}
 				}
 				else if (formatVersion == 4) {
