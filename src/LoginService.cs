@@ -64,12 +64,12 @@ public class LoginService : AbstractService
 				onHttpError("Unreadable answer from " + www.url);
 				return;
 			}
-			bool b = (bool)result["Success"];
-			string s1 = string.Empty;
-			if (result["Describe"] != null) s1 = result["Describe"].ToString();
-			string s2 = string.Empty;
-			if (result["Context"] != null) s2 = result["Context"].ToString();
-			var statResult = new ServiceResult {Success = b, Describe = s1, Context = s2 };
+			bool success = (bool)result["Success"];
+			string describe = string.Empty;
+			if (result["Describe"] != null) describe = result["Describe"].ToString();
+			string context = string.Empty;
+			if (result["Context"] != null) context = result["Context"].ToString();
+			var statResult = new ServiceResult {Success = success, Describe = describe, Context = context };
 			
 			loginToken = statResult.Context.ToString();
 			loginTokenTime = DateTime.Now;

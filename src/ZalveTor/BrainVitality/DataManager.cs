@@ -757,9 +757,9 @@ namespace ZalveTor.BrainVitality
 			
             if(FB.IsLoggedIn)
             {
-                Texture2D fbName = 
+                Texture2D fbTexture = 
                     FacebookManager.Instance.FBProfileTexture;
-                if(fbName != null) return fbName;
+                if(fbTexture != null) return fbTexture;
             }
             return null;
 		}

@@ -57,10 +57,10 @@ namespace ZalveTor.BrainVitality
                 usernameInput.defaultText = username;
             }
 
-            Texture2D s = DataManager.Instance.GetProfileImage();
-            if (s != null)
+            Texture2D image = DataManager.Instance.GetProfileImage();
+            if (image != null)
             {
-                profilePic.mainTexture = s;
+                profilePic.mainTexture = image;
             }
 
             float average = DataManager.Instance.DailyAverage;
@@ -300,25 +300,25 @@ namespace ZalveTor.BrainVitality
             // one run.
             if (texture.width < texture.height)
             {
-                int height = texture.width;
-                int width = texture.height;
+                int side = texture.width;
+                int height = texture.height;
 
                 Color32[] orig = texture.GetPixels32();
-                Color32[] c = new Color32[height * height];
+                Color32[] c = new Color32[side * side];
 
-                int y = (width - height) / 2;
-                int x = height * y;
+                int y = (height - side) / 2;
+                int x = side * y;
 
                 int index = 0;
-                for (int i = y; i < y + height; i++)
+                for (int i = y; i < y + side; i++)
                 {
-                    for (int j = 0; j < height; j++)
+                    for (int j = 0; j < side; j++)
                     {
                         c [index++] = orig [x++];
                     }
                 }
 
-                texture = new Texture2D(height, height, TextureFormat.ARGB32, false);
+                texture = new Texture2D(side, side, TextureFormat.ARGB32, false);
                 texture.SetPixels32(c);
                 byte[] bytes = texture.EncodeToPNG();
                 // LoadImage decodes the PNG back into the texture and uploads it, which
